@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace BingoGame_A
+{
+	/// <summary>
+	/// Plays start and game-over tips through Animator triggers.
+	/// </summary>
+	public class BingoGamePanel : MonoBehaviour
+	{
+		[SerializeField] private Animator GameTipAnimator;
+		private void Awake()
+		{
+			MonoManagerBase<BingoGameManager>.Instance.ShowGameStartTip += ShowGameStart;
+			MonoManagerBase<BingoGameManager>.Instance.ShowGameOverTip += ShowGameOver;
+		}
+
+		void ShowGameOver()
+		{
+			GameTipAnimator.SetTrigger("GameOver");
+		}
+		void ShowGameStart()
+		{
+			GameTipAnimator.SetTrigger("GameStart");
+		}
+	}
+}
