@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -95,9 +96,8 @@ namespace BingoGame_A
 			CurBall = 0;
 			//根据所得球的配置 获取球的结果
 			List<int> ballNumList = MonoManagerBase<BingoGameManager>.Instance.SetCurBallNumList(AllBingoBallCount);
-			// Random comparer used as a shuffle; the comparison is not consistent, so the order is
-			// random but not evenly distributed.
-			ballNumList.Sort((a, b) => { return Random.Range(0f, 1f).CompareTo(Random.Range(0f, 1f)); });
+			// Shuffled by a random key drawn once per number, so the ordering stays consistent.
+			ballNumList = ballNumList.OrderBy((c) => { return Random.Range(0f, 1f); }).ToList();
 
 			// Reads ballNumList by CurBall, so the list must hold at least AllBingoBallCount
 			// entries.

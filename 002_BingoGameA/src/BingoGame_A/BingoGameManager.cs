@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace BingoGame_A
@@ -262,7 +263,7 @@ namespace BingoGame_A
 					i--;
 				}
 			}
-			list.Sort((a, b) => { return UnityEngine.Random.Range(0f, 1f).CompareTo(UnityEngine.Random.Range(0f, 1f)); });
+			list = list.OrderBy((c) => { return UnityEngine.Random.Range(0f, 1f); }).ToList();
 			return list;
 		}
 
@@ -278,7 +279,7 @@ namespace BingoGame_A
 					i--;
 				}
 			}
-			list.Sort((a, b) => { return UnityEngine.Random.Range(0f, 1f).CompareTo(UnityEngine.Random.Range(0f, 1f)); });
+			list = list.OrderBy((c) => { return UnityEngine.Random.Range(0f, 1f); }).ToList();
 			return list;
 		}
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace BingoGame_A
@@ -78,7 +79,7 @@ namespace BingoGame_A
 				indexlist.Add(i);
             }
 			// Shuffled index order gives lines with no repeats.
-			indexlist.Sort((a, b) => { return UnityEngine.Random.Range(0f, 1f).CompareTo(UnityEngine.Random.Range(0f, 1f)); });
+			indexlist = indexlist.OrderBy((c) => { return UnityEngine.Random.Range(0f, 1f); }).ToList();
 			// num must not exceed the number of configured lines or indexing goes out of range.
 			for (int i = 0; i < num; i++)
 			{
