@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BingoGame_A;
+using Hot2;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,10 +16,43 @@ public static class Program
 
     public static void Main()
     {
-        PlayBingoRound();
+        Hot2Host.UseFolder(Directory.CreateTempSubdirectory("bingo-example-").FullName);
+        string configs = Application.streamingAssetsPath;
+        Hot2Host.WriteConfig(configs, "LaunchConfig", "参数,数值,说明\n跳转B包,关闭,jump to the B package\n强制升级版本,关闭,force an update\n推广墙,开启,\"our other apps, shown on a wall\"\n");
+        Hot2Host.WriteConfig(configs, "SDKTokenConfig", "参数,数值,说明\nadjustID,exampleapptoken,attribution app\nopen,tok_open,app opened\nad,tok_ad,ad watched\nnoad,tok_noad,ad not shown\n"
+            + "stage_start,tok_stage_start,stage started\nstage_end,tok_stage_end,stage ended\nmaxID,example-sdk-key,ad SDK key\nmaxRV,rv-unit,rewarded unit\nmaxINT,int-unit,interstitial unit\n");
+        Hot2Host.WriteConfig(configs, "WebConfig", "参数,数值,说明\n云服务项目名,example-bucket,bucket\n云服务地区名,ap-southeast-1,region\n");
+        Hot2Host.WriteConfig(configs, "FamilyConfig", "名字,地址,Icon,类型,数值,描述\nPuzzle,com.example.puzzle,puzzle.png,game,1,a puzzle game\nSolitaire,com.example.solitaire,solitaire.png,game,2,a card game\n");
+        Directory.CreateDirectory(Path.Combine(configs, Hot2LoadAB2Config.Platform, "Icon"));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "Icon.png"), Path.Combine(configs, Hot2LoadAB2Config.Platform, "Icon", "puzzle.png"));
+
+        foreach (string name in new[] { "LaunchConfig", "SDKTokenConfig", "WebConfig", "FamilyConfig" })
+            Console.WriteLine("DownloadFileConfig " + name + ": " + Hot2LoadConfig2Downloader.DownloadFileConfig(name).GetAwaiter().GetResult());
+        Console.WriteLine("Config2IsGotoB: " + Hot2LoadConfig2Downloader.Config2IsGotoB());
+        Console.WriteLine("Config2IsGotoUpdate: " + Hot2LoadConfig2Downloader.Config2IsGotoUpdate());
+        Console.WriteLine("Config2IsShowFamily: " + Hot2LoadConfig2Downloader.Config2IsShowFamily());
+        List<FamilyConfig.Row> family = Hot2ConfigTool.GetFamilyList();
+        foreach (FamilyConfig.Row app in family)
+            Console.WriteLine("Family app: " + app.名字 + " " + app.地址 + " " + app.Icon + " (" + app.描述 + ")");
+        Console.WriteLine("DownloadIcon " + family[0].Icon + ": " + Hot2LoadConfig2Downloader.DownloadIcon(family[0].Icon).GetAwaiter().GetResult());
+        Texture2D icon = Hot2LoadConfig2Downloader.GetIcon(family[0].Icon).GetAwaiter().GetResult();
+        Console.WriteLine("GetIcon " + family[0].Icon + ": " + (icon == null ? "none" : icon.width + "x" + icon.height));
+
+        Hot2AdjustManager.Instance.InitConfig();
+        Hot2AdjustManager.Instance.SendOpenEvent();
+        Hot2MaxToken units = Hot2MaxManager.Instance.GetMaxConfig(() => Console.WriteLine("Ad SDK initialized"));
+        Console.WriteLine("Ad units: rewarded " + units.RVKey + ", interstitial " + units.IVKey);
+        Hot2MaxManager.Instance.InitAdEvent();
+        Hot2MaxManager.Instance.ShowRV(new Hot2AdsDATA { AdsDetail = "example_rv", OnVideo_Completed = () => Console.WriteLine("Rewarded ad completed"), OnVideo_OverTime = () => Console.WriteLine("Rewarded ad not available") });
+        Hot2MaxManager.Instance.ShowIV(new Hot2AdsDATA { AdsDetail = "example_iv", OnVideo_Completed = () => Console.WriteLine("Interstitial completed"), OnVideo_OverTime = () => Console.WriteLine("Interstitial not available") });
+        Console.WriteLine("Signed URL: " + Hot2WebServer.Instance.GetRootUrl("Config/LaunchConfig.bytes"));
+
+        Hot2AdjustManager.Instance.SendStageStartEvent(1);
+        int lines = PlayBingoRound();
+        Hot2AdjustManager.Instance.SendStageEndEvent(1, lines > 0);
     }
 
-    static void PlayBingoRound()
+    static int PlayBingoRound()
     {
         BingoScene scene = BingoScene.Build();
         var drawn = new List<int>();
@@ -53,5 +88,6 @@ public static class Program
         Console.WriteLine("Lines: " + scene.Manager.GameBingoCount);
         Console.WriteLine("Speed: " + scene.Find("Balls", "Speed").GetComponent<Text>().text);
         Console.WriteLine("Round ended: " + (ending ?? "not within 150 s"));
+        return scene.Manager.GameBingoCount;
     }
 }
