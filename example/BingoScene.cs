@@ -92,6 +92,14 @@ public class BingoScene
         }
     }
 
+    /// <summary>
+    /// The tiles whose "Tip" hint is on: a drawn number that is not marked yet.
+    /// </summary>
+    public List<BingoGameTile> HintedTiles
+    {
+        get { return Tiles.Where(t => t.GetComponent<Animator>().GetBool("Tip")).ToList(); }
+    }
+
     private static GameObject Make(string name, Transform parent)
     {
         var gameObject = new GameObject(name);

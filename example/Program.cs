@@ -67,7 +67,7 @@ public static class Program
         for (float time = 0; time < 150 && ending == null; time += FrameTime)
         {
             StandInPlayer.Frame(FrameTime);
-            foreach (BingoGameTile tile in scene.Tiles.Where(t => t.GetComponent<Animator>().GetBool("Tip")))
+            foreach (BingoGameTile tile in scene.HintedTiles)
                 tile.GetComponent<Button>().onClick.Invoke();
             if (!speedPressed && drawn.Count > 0)
             {

@@ -44,7 +44,7 @@ public class BingoTests : IDisposable
         {
             StandInPlayer.Frame(0.1f);
             if (tapHints)
-                scene.Tiles.Where(t => t.GetComponent<Animator>().GetBool("Tip")).ToList().ForEach(Tap);
+                scene.HintedTiles.ForEach(Tap);
         }
         Assert.True(done());
         Assert.DoesNotContain(logs, l => l.type == LogType.Exception);
@@ -95,8 +95,8 @@ public class BingoTests : IDisposable
         Tap(scene.Tiles[0]);
         Assert.False(scene.Tiles[0].IsShowBingo);
 
-        RunUntil(() => scene.Tiles.Any(t => t.GetComponent<Animator>().GetBool("Tip")));
-        BingoGameTile hinted = scene.Tiles.First(t => t.GetComponent<Animator>().GetBool("Tip"));
+        RunUntil(() => scene.HintedTiles.Count > 0);
+        BingoGameTile hinted = scene.HintedTiles[0];
         manager.IsGamePause = true;
         Tap(hinted);
         Assert.False(hinted.IsShowBingo);
