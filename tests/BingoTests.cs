@@ -103,6 +103,11 @@ public class BingoTests : IDisposable
         manager.IsGamePause = false;
         Tap(hinted);
         Assert.True(hinted.IsShowBingo);
+
+        RunUntil(() => scene.HintedTiles.Count > 0);
+        BingoGameTile next = scene.HintedTiles[0];
+        next.ResetData();
+        Assert.DoesNotContain(next, scene.HintedTiles);
     }
 
     [Fact]

@@ -50,6 +50,7 @@ namespace BingoGame_A
 			LockObj.SetActive(false);
 			IsShowBingo = false;
 			IsShowLock = false;
+			mAnimator.SetBool("Tip", false);
 		}
 
 
