@@ -1,6 +1,6 @@
 // Stand-in for the ad mediation SDK (MaxSdk): a plain replacement that serves no real ads. A
 // non-empty ad unit id loads, an empty one fails; showing a loaded ad displays it, rewards it
-// (rewarded) and hides it, after which it must be loaded again.
+// (rewarded, unless the user closes it first) and hides it, after which it must be loaded again.
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +27,8 @@ public static class MaxSdkCallbacks
         public event Action<string, MaxSdkBase.Reward, MaxSdkBase.AdInfo> OnAdReceivedRewardEvent;
 
         internal readonly HashSet<string> loaded = new HashSet<string>();
+        // Stand-in only: the user closes each ad shown before its reward.
+        public bool ClosedBeforeReward;
 
         internal void Load(string adUnitId)
         {
@@ -44,7 +46,7 @@ public static class MaxSdkCallbacks
             if (!loaded.Remove(adUnitId))
                 return;
             OnAdDisplayedEvent?.Invoke(adUnitId, new MaxSdkBase.AdInfo());
-            if (rewarded)
+            if (rewarded && !ClosedBeforeReward)
                 OnAdReceivedRewardEvent?.Invoke(adUnitId, new MaxSdkBase.Reward(), new MaxSdkBase.AdInfo());
             OnAdHiddenEvent?.Invoke(adUnitId, new MaxSdkBase.AdInfo());
         }

@@ -148,6 +148,16 @@ public class Hot2Tests : IDisposable
             Assert.StartsWith(host + path + "?X-Amz-Algorithm=AWS4-HMAC-SHA256&X-Amz-Credential=" + scope + "&X-Amz-Date=", url);
             Assert.Matches("&X-Amz-Expires=3600&X-Amz-SignedHeaders=host&X-Amz-Signature=[0-9a-f]{64}$", url);
         }
+
+        // Across second changes, each url carries the date it was signed with: one signature a date.
+        var signatures = new Dictionary<string, HashSet<string>>();
+        for (DateTime start = DateTime.UtcNow; DateTime.UtcNow - start < TimeSpan.FromSeconds(2.5);)
+        {
+            Match match = Regex.Match(Hot2WebServer.Instance.GetRootUrl("a.bytes"), "X-Amz-Date=(\\w+).*X-Amz-Signature=(\\w+)");
+            signatures.TryAdd(match.Groups[1].Value, new HashSet<string>());
+            signatures[match.Groups[1].Value].Add(match.Groups[2].Value);
+        }
+        Assert.All(signatures.Values, s => Assert.Single(s));
     }
 
     void WriteTokens(string tokens)
@@ -197,6 +207,12 @@ public class Hot2Tests : IDisposable
         System.Threading.Thread.Sleep(2500);
         MaxSdkCallbacks.Rewarded.OnAdLoadedEvent -= countLoad;
         Assert.Equal(2, loads);
+
+        // The user closes the rewarded ad before it rewards: no completion.
+        MaxSdkCallbacks.Rewarded.ClosedBeforeReward = true;
+        Hot2MaxManager.Instance.ShowRV(Caller("closed"));
+        MaxSdkCallbacks.Rewarded.ClosedBeforeReward = false;
+        Assert.Equal((2, 2), (completed, overTime));
     }
 
     [Fact]

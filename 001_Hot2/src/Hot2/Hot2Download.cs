@@ -83,7 +83,7 @@ namespace Hot2
 
                 using UnityWebRequest request = UnityWebRequest.Get(fileUrl);
 
-                request.timeout = 14400;
+                request.timeout = timeout > 0 ? timeout : 14400;
                 url = request.url;
 
                 Debug.Log(url);

@@ -205,13 +205,16 @@ namespace Hot2
         private void OnRewardedAdClickedEvent(string adUnitId, MaxSdkBase.AdInfo adInfo) { }
         private void OnRewardedAdDismissedEvent(string adUnitId, MaxSdkBase.AdInfo adInfo)
         {
-            RV_Data.OnVideo_Completed?.Invoke();
             LoadRewardedAd();
             Hot2Singleton<Hot2AdjustManager>.Instance.SendAdEvent(RV_Data.AdsDetail, Hot2AdsType.RV);
             RV_Data.ResetData(Hot2AdsType.RV);
         }
 
-        private void OnRewardedAdReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward, MaxSdkBase.AdInfo adInfo) { }
+        private void OnRewardedAdReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward, MaxSdkBase.AdInfo adInfo)
+        {
+            // Only an earned reward completes the caller's ad; one closed before it does not.
+            RV_Data.OnVideo_Completed?.Invoke();
+        }
 
         public void ShowIV(Hot2AdsDATA ivData)
         {

@@ -31,8 +31,9 @@ namespace Hot2
                 string data = Hot2ConfigTool.GetOriginalText(strJson);
                 mdic = DeserializeStringToDictionary<string, Hot2Token>(data);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                UnityEngine.Debug.LogError("读取配置失败: " + ConfigFile + " " + e.Message);
             }
         }
 

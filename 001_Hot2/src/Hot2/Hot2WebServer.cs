@@ -33,7 +33,8 @@ namespace Hot2
         /// </summary>
         private string expires_time = "3600";
         private string signed_headers = "host";
-        private DateTime datetime_now { get { return DateTime.UtcNow; } }
+        // Read once a request in Get2Url, so the date that is signed is the date the url sends.
+        private DateTime datetime_now;
         private string nianyueri { get { return datetime_now.ToString(DateStringFormat, CultureInfo.InvariantCulture); } }
         private string utc_time { get { return datetime_now.ToString(ISO8601BasicFormat, CultureInfo.InvariantCulture); } }
         // 输出结果
@@ -131,6 +132,7 @@ namespace Hot2
         /// </summary>
         private string Get2Url()
         {
+            datetime_now = DateTime.UtcNow;
             // 获取规范请求
             canonical_request_key = SHA256(code_1);
             // 获取签名算法
