@@ -25,6 +25,6 @@ public static class Hot2Host
     {
         string path = Path.Combine(folder, Hot2LoadAB2Config.GetFileName("Config"), Hot2LoadAB2Config.GetFileName(name) + ".bytes");
         Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, new string(Hot2AESTool.Encrypt(Hot2AESTool.AesEncrypt(text, Hot2AESTool.PP2PP2PP()), Application.identifier)));
+        File.WriteAllText(path, new string(Hot2AESTool.Encrypt(Hot2AESTool.AesEncrypt(text, Hot2AESTool.GetAesKey()), Application.identifier)));
     }
 }

@@ -227,7 +227,7 @@ public class Hot2Tests : IDisposable
     [Fact]
     public void AesToolRoundTripsAndHashes()
     {
-        string key = Hot2AESTool.PP2PP2PP();
+        string key = Hot2AESTool.GetAesKey();
         Assert.Equal(16, key.Length);
         Assert.Equal("config, 配置", Hot2AESTool.AesDecrypt(Hot2AESTool.AesEncrypt("config, 配置", key), key));
         Assert.Equal(new byte[] { 0, 1, 255 }, Hot2AESTool.AesDecrypt(Hot2AESTool.AesEncrypt(new byte[] { 0, 1, 255 }, key), key));

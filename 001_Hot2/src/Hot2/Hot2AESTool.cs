@@ -31,7 +31,7 @@ namespace Hot2
             return builder.ToString();
         }
 
-        public static string PP2PP2PP(string identifier = null, string version = "1.0.0")
+        public static string GetAesKey(string identifier = null, string version = "1.0.0")
         {
             if (string.IsNullOrEmpty(identifier))
                 identifier = Application.identifier;
@@ -43,9 +43,8 @@ namespace Hot2
         /// </summary>
         public static string MD5Encrypt16(string password)
         {
-            string cl = password;
             MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
             return BitConverter.ToString(s, 4, 8).Replace("-", "");
         }
 

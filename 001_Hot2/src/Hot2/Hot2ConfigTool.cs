@@ -7,7 +7,7 @@ namespace Hot2
         public static string GetText(string text)
         {
             text = Hot2AESTool.Decrypt(text.ToCharArray(), UnityEngine.Application.identifier);
-            var key = Hot2AESTool.PP2PP2PP();
+            var key = Hot2AESTool.GetAesKey();
             text = Hot2AESTool.AesDecrypt(text, key);
             return text;
         }

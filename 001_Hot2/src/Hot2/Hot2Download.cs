@@ -41,11 +41,11 @@ namespace Hot2
         {
             _isDone = false;
 
-            var isWin = false;
-            while (!isWin)
+            var isSucceed = false;
+            while (!isSucceed)
             {
-                isWin = await DownloadRequest();
-                if(isWin)
+                isSucceed = await DownloadRequest();
+                if(isSucceed)
                 {
                     _isDone = true;
 

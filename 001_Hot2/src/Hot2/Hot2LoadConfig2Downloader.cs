@@ -95,10 +95,9 @@ namespace Hot2
                 // that.
                 if (request != null)
                 {
-                    ((IDisposable)request).Dispose();
+                    request.Dispose();
                 }
             }
-            request = null;
             return texture2D;
         }
         /// <summary>
@@ -109,8 +108,7 @@ namespace Hot2
         public static async UniTask<bool> DownloadIcon(string Name, int timeout = 0)
         {
             string DirName = "Icon";
-            string VersionName = Name;
-            string filePath = DirName + "/" + VersionName;
+            string filePath = DirName + "/" + Name;
             Hot2Download download = new Hot2Download();
             download.key = filePath;
             download.timeout = timeout;

@@ -132,7 +132,7 @@ namespace Hot2
             IV_Data.OnVideo_OverTime?.Invoke();
             LoadInterstitial();
             // AdsDetail must be read before ResetData blanks it.
-            Hot2Singleton<Hot2AdjustManager>.Instance.SendNoAdEvent(IV_Data.AdsDetail, Hot2AdsType.IV);
+            Hot2AdjustManager.Instance.SendNoAdEvent(IV_Data.AdsDetail, Hot2AdsType.IV);
             IV_Data.ResetData(Hot2AdsType.IV);
         }
 
@@ -144,7 +144,7 @@ namespace Hot2
             // clears AdsDetail.
             IV_Data.OnVideo_Completed?.Invoke();
             LoadInterstitial();
-            Hot2Singleton<Hot2AdjustManager>.Instance.SendAdEvent(IV_Data.AdsDetail, Hot2AdsType.IV);
+            Hot2AdjustManager.Instance.SendAdEvent(IV_Data.AdsDetail, Hot2AdsType.IV);
             IV_Data.ResetData(Hot2AdsType.IV);
         }
 
@@ -199,14 +199,14 @@ namespace Hot2
         {
             LoadRewardedAd();
             RV_Data.OnVideo_OverTime?.Invoke();
-            Hot2Singleton<Hot2AdjustManager>.Instance.SendNoAdEvent(RV_Data.AdsDetail, Hot2AdsType.RV);
+            Hot2AdjustManager.Instance.SendNoAdEvent(RV_Data.AdsDetail, Hot2AdsType.RV);
             RV_Data.ResetData(Hot2AdsType.RV);
         }
         private void OnRewardedAdClickedEvent(string adUnitId, MaxSdkBase.AdInfo adInfo) { }
         private void OnRewardedAdDismissedEvent(string adUnitId, MaxSdkBase.AdInfo adInfo)
         {
             LoadRewardedAd();
-            Hot2Singleton<Hot2AdjustManager>.Instance.SendAdEvent(RV_Data.AdsDetail, Hot2AdsType.RV);
+            Hot2AdjustManager.Instance.SendAdEvent(RV_Data.AdsDetail, Hot2AdsType.RV);
             RV_Data.ResetData(Hot2AdsType.RV);
         }
 

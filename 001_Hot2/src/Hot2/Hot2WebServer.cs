@@ -38,20 +38,20 @@ namespace Hot2
         private string nianyueri { get { return datetime_now.ToString(DateStringFormat, CultureInfo.InvariantCulture); } }
         private string utc_time { get { return datetime_now.ToString(ISO8601BasicFormat, CultureInfo.InvariantCulture); } }
         // 输出结果
-        private string canonical_request_key = "";
-        private string signature1 = "";
+        private string canonical_request_hash = "";
+        private string signature = "";
         private string url
         {
             get
             {
-                // This query must match the canonical query string in code_1 parameter for
-                // parameter, in the same order and encoding, with X-Amz-Signature added last.
+                // This query must match the canonical query string in canonical_request parameter
+                // for parameter, in the same order and encoding, with X-Amz-Signature added last.
                 return "https://" + host + file_path + "?X-Amz-Algorithm=" + encryption_method
                      + "&X-Amz-Credential=" + aws_access_key_id + "%2F" + nianyueri + "%2F" + region_name + "%2F" + service_name + "%2Faws4_request"
                      + "&X-Amz-Date=" + utc_time
                      + "&X-Amz-Expires=" + expires_time
                      + "&X-Amz-SignedHeaders=" + signed_headers
-                     + "&X-Amz-Signature=" + signature1;
+                     + "&X-Amz-Signature=" + signature;
             }
         }
         // 数据目录
@@ -61,7 +61,7 @@ namespace Hot2
             get { return mfile_path; }
             set { mfile_path = Hot2HttpHelpers.UrlEncode(value, true); }
         }
-        private string code_1
+        private string canonical_request
         {
             get
             {
@@ -81,7 +81,7 @@ namespace Hot2
                 return sb.ToString();
             }
         }
-        private string code_2
+        private string string_to_sign
         {
             get
             {
@@ -91,7 +91,7 @@ namespace Hot2
                 // Credential scope of date/region/service/aws4_request. The date must match the
                 // one used for the signing key.
                 sb.AppendFormat("{0}\n", nianyueri + "/" + region_name + "/" + service_name + "/aws4_request");
-                sb.AppendFormat("{0}", canonical_request_key);
+                sb.AppendFormat("{0}", canonical_request_hash);
                 return sb.ToString();
             }
         }
@@ -127,18 +127,18 @@ namespace Hot2
         }
 
         /// <summary>
-        /// Order matters: code_2 embeds canonical_request_key, and url embeds signature1. These are
-        /// instance fields on a singleton, so calls must not interleave.
+        /// Order matters: string_to_sign embeds canonical_request_hash, and url embeds signature.
+        /// These are instance fields on a singleton, so calls must not interleave.
         /// </summary>
         private string Get2Url()
         {
             datetime_now = DateTime.UtcNow;
             // 获取规范请求
-            canonical_request_key = SHA256(code_1);
+            canonical_request_hash = SHA256(canonical_request);
             // 获取签名算法
             byte[] signKey = getSignatureKey();
             // 获取签字
-            signature1 = HmacSHA256Hex(signKey, code_2);
+            signature = HmacSHA256Hex(signKey, string_to_sign);
             return url;
         }
 
