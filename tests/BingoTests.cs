@@ -31,7 +31,7 @@ public class BingoTests : IDisposable
     BingoGameManager StartRound(int gameBingoMaxCount = 2)
     {
         StandInPlayer.ClearScene();
-        MonoManagerBase<BingoGameManager>.Instance = null;
+        BingoGameManager.Instance = null;
         drawn.Clear();
         scene = BingoScene.Build(gameBingoMaxCount);
         scene.Manager.ShowTileNumTip += drawn.Add;

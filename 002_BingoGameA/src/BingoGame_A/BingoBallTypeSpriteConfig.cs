@@ -22,7 +22,7 @@ namespace BingoGame_A
 			// signal and the sprite is null.
 			if (string.IsNullOrEmpty(data.Name))
 			{
-				MonoManagerBase<BingoGameManager>.Instance.Log($"{nameof(BingoBallTypeSpriteConfig)}没有类型为{ballType}在的配置");
+				BingoGameManager.Instance.Log($"{nameof(BingoBallTypeSpriteConfig)}没有类型为{ballType}在的配置");
 			}
 			return data;
 		}

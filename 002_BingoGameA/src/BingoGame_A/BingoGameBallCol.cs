@@ -24,15 +24,15 @@ namespace BingoGame_A
 		private List<BingoGameBall> BingoGameBallList;
 		private int CurBall;
 		private int CurSpeed = 1;
-		private Coroutine _BuildBignoBall;
+		private Coroutine _BuildBingoBall;
 		private void Awake()
 		{
 			BingoGameBallList = new List<BingoGameBall>();
 			AllNumList = new List<int>();
 			// Subscribes in Awake, so the manager singleton must already exist when this object
 			// wakes.
-			MonoManagerBase<BingoGameManager>.Instance.StartBuildBall += CreateBingoBall;
-			MonoManagerBase<BingoGameManager>.Instance.CheckInBallList += CheckIsInBallList;
+			BingoGameManager.Instance.StartBuildBall += CreateBingoBall;
+			BingoGameManager.Instance.CheckInBallList += CheckIsInBallList;
 			ChangeSpeedButton.onClick.AddListener(ChangeSpeed);
 
 		}
@@ -77,25 +77,25 @@ namespace BingoGame_A
 		void CreateBingoBall()
 		{
 			// Stops any running draw so two loops never add numbers at once.
-			StopBuildBignoBall();
-			_BuildBignoBall = StartCoroutine(BuildBignoBall());
+			StopBuildBingoBall();
+			_BuildBingoBall = StartCoroutine(BuildBingoBall());
 		}
 
-		void StopBuildBignoBall()
+		void StopBuildBingoBall()
 		{
-			if (_BuildBignoBall != null)
+			if (_BuildBingoBall != null)
 			{
-				StopCoroutine(_BuildBignoBall);
+				StopCoroutine(_BuildBingoBall);
 			}
 		}
 
-		IEnumerator BuildBignoBall()
+		IEnumerator BuildBingoBall()
 		{
 			ResetBalls();
 			RefreshUI();
 			CurBall = 0;
 			//根据所得球的配置 获取球的结果
-			List<int> ballNumList = MonoManagerBase<BingoGameManager>.Instance.SetCurBallNumList(AllBingoBallCount);
+			List<int> ballNumList = BingoGameManager.Instance.SetCurBallNumList(AllBingoBallCount);
 			// Shuffled by a random key drawn once per number, so the ordering stays consistent.
 			ballNumList = ballNumList.OrderBy((c) => { return Random.Range(0f, 1f); }).ToList();
 
@@ -104,19 +104,19 @@ namespace BingoGame_A
 			while (CurBall < AllBingoBallCount)
 			{
 				// A draw never starts while the game is paused, such as during a line animation.
-				yield return new WaitUntil(() => { return MonoManagerBase<BingoGameManager>.Instance.IsGamePause == false; });
+				yield return new WaitUntil(() => { return BingoGameManager.Instance.IsGamePause == false; });
 				BingoGameBall ball = GetBall();
 				int ballNum = ballNumList[CurBall];
 				AllNumList.Add(ballNum);
 				ball.SetBallInfo(ballNum);
-				MonoManagerBase<BingoGameManager>.Instance.ShowBallNumTip(ballNum);
+				BingoGameManager.Instance.ShowBallNumTip(ballNum);
 				CurBall++;
 				RefreshUI();
 				//等待暂停结束
 				float time = 0;
 				while (time < BallShowTime)
 				{
-					yield return new WaitUntil(() => { return MonoManagerBase<BingoGameManager>.Instance.IsGamePause == false; });
+					yield return new WaitUntil(() => { return BingoGameManager.Instance.IsGamePause == false; });
 					yield return new WaitForEndOfFrame();
 					// Time advances faster at higher speed, e.g. with BallShowTime 3 at x2 the
 					// next ball comes after 1.5 s of unpaused time.
@@ -128,13 +128,13 @@ namespace BingoGame_A
 			yield return new WaitForSeconds(0.5f);
 			// After the last ball, the round ends if the line target is met; otherwise it offers
 			// more balls.
-			if (MonoManagerBase<BingoGameManager>.Instance.CheckIsFinishBingo())
+			if (BingoGameManager.Instance.CheckIsFinishBingo())
 			{
-				MonoManagerBase<BingoGameManager>.Instance.ShowGameOver();
+				BingoGameManager.Instance.ShowGameOver();
 			}
 			else
 			{
-				MonoManagerBase<BingoGameManager>.Instance.ShowAddBall();
+				BingoGameManager.Instance.ShowAddBall();
 			}
 		}
 
@@ -218,7 +218,7 @@ namespace BingoGame_A
 		int GetBallNum()
 		{
 			Vector2Int ballRange = BingoGameManager.BingoGameNumTypeConfig.AllBallNumRange;
-			List<int> boardList = MonoManagerBase<BingoGameManager>.Instance.GetBingoBoardList();
+			List<int> boardList = BingoGameManager.Instance.GetBingoBoardList();
 			// Picks a board number or any number in the full range with equal odds; an empty board
 			// list forces the full range.
 			bool isChooseBoardNum = Random.Range(0, 2) > 0;

@@ -5,13 +5,6 @@ using UnityEngine;
 
 namespace BingoGame_A
 {
-	public class PersonB
-    {
-		public void AAA()
-        {
-
-        }
-    }
 	/// <summary>
 	/// 游戏中的对战面板
 	/// </summary>
@@ -27,13 +20,11 @@ namespace BingoGame_A
 
 		private void Awake()
 		{
-			PersonB personB = new PersonB();
-			personB.AAA();
 			AllBingoTiles = new List<BingoGameTile>();
 			AllNumberList = new List<int>();
-			MonoManagerBase<BingoGameManager>.Instance.PrepareBingoGame += CreateBoard;
-			MonoManagerBase<BingoGameManager>.Instance.CheckBingoReward += CheckBingoReward;
-			MonoManagerBase<BingoGameManager>.Instance.SetCurBallNum += SetCurBallNum;
+			BingoGameManager.Instance.PrepareBingoGame += CreateBoard;
+			BingoGameManager.Instance.CheckBingoReward += CheckBingoReward;
+			BingoGameManager.Instance.SetCurBallNum += SetCurBallNum;
 		}
 
 		#region OnStart
@@ -54,7 +45,7 @@ namespace BingoGame_A
 				BingoBallType ballType = (BingoBallType)(i % 5);
 				int num = GetNum(ballType);
 				AllNumberList.Add(num);
-				MonoManagerBase<BingoGameManager>.Instance.AddAllBoardNumList(num);
+				BingoGameManager.Instance.AddAllBoardNumList(num);
 				tile.SetNum(num);
 				// Tile 12 is the centre (index 13) and starts already marked.
 				if (AllNum / 2 == i)
@@ -129,15 +120,15 @@ namespace BingoGame_A
 			if (isShowAllLock == false)
 			{
 				//播放lock
-				StartCoroutine(ShowBingomask(rewardlist));
+				StartCoroutine(ShowBingoLock(rewardlist));
 			}
 		}
 
 
-		IEnumerator ShowBingomask(List<int> rewardlist)
+		IEnumerator ShowBingoLock(List<int> rewardlist)
 		{
 			// Pauses the draw and tile clicks until the line animation finishes.
-			MonoManagerBase<BingoGameManager>.Instance.IsGamePause = true;
+			BingoGameManager.Instance.IsGamePause = true;
 
 			for (int i = 0; i < rewardlist.Count; i++)
 			{
@@ -153,9 +144,9 @@ namespace BingoGame_A
 			// once.
 			yield return new WaitUntil(() => { return BingoObj.activeSelf == false; });
 			BingoObj.SetActive(true);
-			MonoManagerBase<BingoGameManager>.Instance.GameBingoCount++;
+			BingoGameManager.Instance.GameBingoCount++;
 			yield return new WaitForSeconds(1.5f);
-			bool isfinish = MonoManagerBase<BingoGameManager>.Instance.CheckIsFinishBingo();
+			bool isfinish = BingoGameManager.Instance.CheckIsFinishBingo();
 			BingoObj.SetActive(false);
 			if (isfinish)
 			{
@@ -165,7 +156,7 @@ namespace BingoGame_A
 			{
 				// Play resumes only when the target is not reached; otherwise the game stays
 				// paused for the end screen.
-				MonoManagerBase<BingoGameManager>.Instance.IsGamePause = false;
+				BingoGameManager.Instance.IsGamePause = false;
 			}
 		}
 		
@@ -174,7 +165,7 @@ namespace BingoGame_A
 			yield return new WaitUntil(() => { return FinishObj.activeSelf == false; });
 			FinishObj.SetActive(true);
 			yield return new WaitForSeconds(1.5f);
-			MonoManagerBase<BingoGameManager>.Instance.ShowGameOver();
+			BingoGameManager.Instance.ShowGameOver();
 		}
 
 
@@ -207,7 +198,7 @@ namespace BingoGame_A
 			{
 				List<int> rewardList = lists[i];
 				List<int> numlist = GetBallRewardListNum(rewardList);
-				numlist.ForEach((c) => { MonoManagerBase<BingoGameManager>.Instance.AddCurBallNumListNum(c); });
+				numlist.ForEach((c) => { BingoGameManager.Instance.AddCurBallNumListNum(c); });
 			}
 		}
 

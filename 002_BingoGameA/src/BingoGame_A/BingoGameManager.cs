@@ -59,21 +59,21 @@ namespace BingoGame_A
 			// lets them wake before the round starts.
 			Instantiate(mBingoGamePanel, mCanvas);
 			yield return new WaitForSeconds(1f);
-			MonoManagerBase<BingoGameManager>.Instance.StartBingoGame();
+			BingoGameManager.Instance.StartBingoGame();
 		}
 
 		public static BingoGameNumTypeConfig BingoGameNumTypeConfig
 		{
-			get { return MonoManagerBase<BingoGameManager>.Instance.bingoGameNumTypeConfig; }
+			get { return BingoGameManager.Instance.bingoGameNumTypeConfig; }
 		}
 
 		public static BingoBallTypeSpriteConfig BingoBallTypeSpriteConfig
 		{
-			get { return MonoManagerBase<BingoGameManager>.Instance.bingoBallTypeSpriteConfig; }
+			get { return BingoGameManager.Instance.bingoBallTypeSpriteConfig; }
 		}
 		public static BingoGameRewardListConfig BingoGameRewardListConfig
 		{
-			get { return MonoManagerBase<BingoGameManager>.Instance.bingoGameRewardListConfig; }
+			get { return BingoGameManager.Instance.bingoGameRewardListConfig; }
 		}
 
 
@@ -205,17 +205,17 @@ namespace BingoGame_A
 				for (int i = 0; i < lackCount; i++)
 				{
 					int num;
-					List<int> numlist1 = getAllrangeSubBingo();
-					List<int> numlist2 = getBoardNumRangeSubBingo();
+					List<int> allRangeNumList = getAllrangeSubBingo();
+					List<int> boardNumList = getBoardNumRangeSubBingo();
 					// Both lists are rebuilt each pass and read at i; when the board list is too
 					// short the full-range list is used.
-					if (UnityEngine.Random.Range(0, 2) > 0 || numlist2.Count - 1 < i)
+					if (UnityEngine.Random.Range(0, 2) > 0 || boardNumList.Count - 1 < i)
 					{
-						num = numlist1[i];
+						num = allRangeNumList[i];
 					}
 					else
 					{
-						num = numlist2[i];
+						num = boardNumList[i];
 					}
 					//添加补充
 					AddCurBallNumListNum(num);

@@ -45,7 +45,7 @@ namespace BingoGame_A
 			NumTypeData data= datas.Find((c) => { return c.Number.x <= num && num <= c.Number.y; });
             if (string.IsNullOrEmpty(data.Name))
             {
-				MonoManagerBase<BingoGameManager>.Instance.Log($"{nameof(BingoGameNumTypeConfig)}没有数字{num}在范围内的配置");
+				BingoGameManager.Instance.Log($"{nameof(BingoGameNumTypeConfig)}没有数字{num}在范围内的配置");
 
 			}
 			return data;
@@ -56,7 +56,7 @@ namespace BingoGame_A
 			NumTypeData data = datas.Find((c) => { return c.BallType == ballType; });
 			if (string.IsNullOrEmpty(data.Name))
 			{
-				MonoManagerBase<BingoGameManager>.Instance.Log($"{nameof(BingoGameNumTypeConfig)}没有类型为{ballType}的配置");
+				BingoGameManager.Instance.Log($"{nameof(BingoGameNumTypeConfig)}没有类型为{ballType}的配置");
 			}
 			return data;
 		}

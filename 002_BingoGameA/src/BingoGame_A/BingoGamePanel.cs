@@ -10,8 +10,8 @@ namespace BingoGame_A
 		[SerializeField] private Animator GameTipAnimator;
 		private void Awake()
 		{
-			MonoManagerBase<BingoGameManager>.Instance.ShowGameStartTip += ShowGameStart;
-			MonoManagerBase<BingoGameManager>.Instance.ShowGameOverTip += ShowGameOver;
+			BingoGameManager.Instance.ShowGameStartTip += ShowGameStart;
+			BingoGameManager.Instance.ShowGameOverTip += ShowGameOver;
 		}
 
 		void ShowGameOver()

@@ -21,7 +21,7 @@ namespace BingoGame_A
 		private void Awake()
 		{
 			SelfButton.onClick.AddListener(CheckNumBingo);
-			MonoManagerBase<BingoGameManager>.Instance.ShowTileNumTip += ShowTip;
+			BingoGameManager.Instance.ShowTileNumTip += ShowTip;
 		}
 
 		public void SetIndex(int i)
@@ -60,13 +60,13 @@ namespace BingoGame_A
 		void CheckNumBingo()
 		{
 			// Taps are ignored during line animations and after the round ends.
-			if (MonoManagerBase<BingoGameManager>.Instance.IsGamePause)//暂停的时候返回不让其检测
+			if (BingoGameManager.Instance.IsGamePause)//暂停的时候返回不让其检测
 				return;
 			//检测现在数组上面是否存在此数值
-			if (MonoManagerBase<BingoGameManager>.Instance.CheckIsInBallList(CurNum))
+			if (BingoGameManager.Instance.CheckIsInBallList(CurNum))
 			{
 				ShowBingoObj();
-				MonoManagerBase<BingoGameManager>.Instance.CheckIsBingoReward(Index);
+				BingoGameManager.Instance.CheckIsBingoReward(Index);
 			}
 		}
 
